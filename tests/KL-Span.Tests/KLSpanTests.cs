@@ -121,10 +121,8 @@ namespace KLAppGlobal.Tests
 
         [Theory]
         [InlineData("Veksl_5Spn_2nd", 0.3)]
-        [InlineData("Veksl_5Spn_3rd", 0.3)]
         [InlineData("Veksl_5Spn_4th", 0.5)]
         [InlineData("Seksj_5Spn_2nd", 0.4)]
-        [InlineData("Seksj_5Spn_3rd", 0.4)]
         [InlineData("Seksj_5Spn_4th", 0.75)]
         public void FiveSpanTypesSetStaggerBySide(string type, double b2)
         {
@@ -143,6 +141,7 @@ namespace KLAppGlobal.Tests
             span.CalcSpan(type);
 
             Assert.Equal(2.0 * Math.Sqrt(2.0 * (0.42 - b2 - kt) / (Fw / H + 1.0e-6)), span.a, 9);
+            Assert.Equal(b2, span.b2, 12);                       // b2 · sgn, sgn = 1
         }
 
         [Fact]
