@@ -38,7 +38,7 @@ namespace KLAppGlobal.Tests
         [InlineData(2, 400.0, 0.323)]             // an exact row
         [InlineData(1, 100.0, 0.400)]             // below the smallest radius
         [InlineData(0, -1500.0, 0.46)]            // |R| is looked up
-        [InlineData(2, 2.0e8, 0.326)]             // above the largest: row index 3
+        [InlineData(1, double.PositiveInfinity, 0.50)]   // above the largest: the last row
         [InlineData(7, 3000.0, 0.525)]            // other types take the type-0 table
         public void Find_E(int type, double R, double expected)
         {
@@ -89,6 +89,41 @@ namespace KLAppGlobal.Tests
         }
 
         [Theory]
+        [InlineData("Normal", 0.3)]
+        [InlineData("Veksling", -0.4)]
+        [InlineData("Veksl_avspenning", 0.5)]
+        public void MirroredCurveGivesMirroredSpan(string type, double b1)
+        {
+            KL_span right = Span(65.0, 3000.0, 0.55, b1);
+            KL_span left = Span(65.0, -3000.0, 0.55, -b1);
+            left.Mast_zpos = 1.0;
+            right.CalcSpan(type);
+            left.CalcSpan(type);
+
+            Assert.Equal(-right.b2, left.b2, 12);
+            Assert.Equal(right.Fd_B1, left.Fd_B1, 9);
+            Assert.Equal(right.Fd_B2, left.Fd_B2, 9);
+            Assert.Equal(right.c, left.c, 12);
+        }
+
+        [Theory]
+        [InlineData("Veksling", 1000000.0, -0.3)]        // b1 = B1: second priority only
+        [InlineData("Seksjonering", 1000.0, 0.0)]        // both priorities fail
+        public void JointWithoutOptimumTakesNormalSpan(string type, double R, double b1)
+        {
+            KL_span span = Span(50.0, R, 0.42, b1);
+            KL_span normal = (KL_span)span.Clone();
+            span.CalcSpan(type);
+            normal.CalcSpan("Normal");
+
+            Assert.True(span.a > 0.0);
+            Assert.Equal(normal.a, span.a, 12);
+            Assert.Equal(normal.b2, span.b2, 12);
+            Assert.Equal(normal.Fd_B1, span.Fd_B1, 9);
+            Assert.Equal(normal.c, span.c, 12);
+        }
+
+        [Theory]
         [InlineData("Veksling", 0.42, 0.2)]
         [InlineData("Seksjonering", 0.55, 0.45)]
         public void JointFirstPriorityKeepsFullSpan(string type, double E, double kt)
@@ -133,15 +168,18 @@ namespace KLAppGlobal.Tests
         }
 
         [Theory]
-        [InlineData("Veksl_5Spn_3rd", -0.3, 0.2)]
-        [InlineData("Seksj_5Spn_3rd", -0.4, 0.45)]
-        public void FiveSpanThirdSpanLength(string type, double b2, double kt)
+        [InlineData("Veksl_5Spn_3rd", -0.3, -0.3, 0.2)]      // b1_temp = B1
+        [InlineData("Seksj_5Spn_3rd", 0.0, -0.4, 0.45)]
+        public void FiveSpanThirdSpan(string type, double b1_temp, double b2, double kt)
         {
             KL_span span = Span(50.0, 1000000.0, 0.42, 0.0);
             span.CalcSpan(type);
 
-            Assert.Equal(2.0 * Math.Sqrt(2.0 * (0.42 - b2 - kt) / (Fw / H + 1.0e-6)), span.a, 9);
+            double a = 2.0 * Math.Sqrt(2.0 * (0.42 - b2 - kt) / (Fw / H + 1.0e-6));
+            Assert.Equal(a, span.a, 9);
             Assert.Equal(b2, span.b2, 12);                       // b2 · sgn, sgn = 1
+            Assert.Equal(H * (a / 1.0e6 + 2 * (b1_temp - b2) / a) / 2, span.Fd_B1, 9);
+            Assert.Equal((b1_temp + b2) / 2 + a * a / 8.0e6, span.c, 12);
         }
 
         [Fact]

@@ -192,7 +192,7 @@ namespace KLAppGlobal
                     else if (temp_R == (double)tempDT.DT.Rows[i][0])      //  等于已有半径时                             
                         E = (double)tempDT.DT.Rows[i][1];    
                     else if (temp_R >= (double)tempDT.DT.Rows[tempDT.DT.Rows.Count - 1][0])       // 半径大于最大半径时                                                                                                                                         
-                        E = (double)tempDT.DT.Rows[3][1];                 //  现行方法：按第4行的值取                              
+                        E = (double)tempDT.DT.Rows[tempDT.DT.Rows.Count - 1][1];                 //  按最后一行的值取                              
 
                     //********** 同行数内填充原则     
                     else if ((temp_R > (double)tempDT.DT.Rows[i][0]) && (temp_R < (double)tempDT.DT.Rows[i + 1][0]))             //  比较相邻的两个半径     

@@ -195,9 +195,14 @@ namespace KLAppGlobal
 
                 } //  slut på det som inte är nedbterm
 
+                if (downdone == false)       //  两种优先均不满足：按普通跨距计算b2和a
+                {
+                    b2_temp = Optimal_b2();
+                    Calc_a_FdB1_FdB2_c(b1_temp, b2_temp);
+                }
 
                 b2 = b2_temp * sgn;
-                Calc_FdB1_FdB2_c(a, b1, b2);
+                Calc_FdB1_FdB2_c(a, b1_temp, b2_temp);
 
                 return;
             }
@@ -227,7 +232,7 @@ namespace KLAppGlobal
                 }
                 b2 = Lu * Math.Sign(Mast_zpos);          // LU is the mitt of the pole     surely
                 Calc_a_FdB1_FdB2_c(b1_temp, b2_temp);
-                Calc_FdB1_FdB2_c(a, b1, b2);
+                Calc_FdB1_FdB2_c(a, b1 * sgn, b2 * sgn);
                 return;
             }
             // =======================  五跨 锚段 第二下锚   =================================
@@ -252,6 +257,7 @@ namespace KLAppGlobal
 
 
                 a = 2.0 * Math.Sqrt(2.0 / (Fw / H + 1 / Ra) * (E - b2_temp - Kt_avst));
+                Calc_FdB1_FdB2_c(a, b1_temp, b2_temp);
                 return;
             }
             // =======================  五跨 锚段 第四下锚   =================================
@@ -301,6 +307,7 @@ namespace KLAppGlobal
 
 
                 a = 2.0 * Math.Sqrt(2.0 * H / (Fw + H / Ra) * (E - b2_temp - Kt_avst));
+                Calc_FdB1_FdB2_c(a, b1_temp, b2_temp);
                 return;
             }
             // =======================  五跨 分段 第四下锚   =================================
@@ -350,8 +357,8 @@ namespace KLAppGlobal
         {
             a = Math.Min(lo, Math.Min(MaxSpan_emax_l(b1_temp, b2_temp), MaxSpan_emax_r(b1_temp, b2_temp)));  // 最优Span长度
 
-            Fd_B1 = (H) * (a / R + 2 * (bx1 - bx2) / a) / 2;                         // Fd-B1为a的函数                  
-            Fd_B2 = (H) * (a / R - 2 * (bx1 - bx2) / a) / 2;                          // Fd-B2为a的函数
+            Fd_B1 = (H) * (a / Ra + 2 * (bx1 - bx2) / a) / 2;                         // Fd-B1为a的函数                  
+            Fd_B2 = (H) * (a / Ra - 2 * (bx1 - bx2) / a) / 2;                          // Fd-B2为a的函数
             c = (bx1 + bx2) / 2 + a * a / (8 * Ra);                                  // Fd-c为a的函数
             
             e_l = Ql * a * a / 8.0 + (bx1 + bx2) / 2;
@@ -360,8 +367,8 @@ namespace KLAppGlobal
 
         public void Calc_FdB1_FdB2_c(double a_l, double bx1, double bx2)
         {       // Fd-B1为a_l函数
-            Fd_B1 = (H) * (a_l / R + 2 * (bx1 - bx2) / a_l) / 2;
-            Fd_B2 = (H) * (a_l / R - 2 * (bx1 - bx2) / a_l) / 2;                      // Fd-B2为a_l的函数
+            Fd_B1 = (H) * (a_l / Ra + 2 * (bx1 - bx2) / a_l) / 2;
+            Fd_B2 = (H) * (a_l / Ra - 2 * (bx1 - bx2) / a_l) / 2;                      // Fd-B2为a_l的函数
             c = (bx1 + bx2) / 2 + a_l * a_l / (8 * Ra);                        // Fd-c为a为a_l的函数
             
             e_l = Ql * a_l * a_l / 8.0 + (bx1 + bx2) / 2;
