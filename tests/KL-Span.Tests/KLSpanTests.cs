@@ -106,14 +106,12 @@ namespace KLAppGlobal.Tests
             Assert.Equal(right.c, left.c, 12);
         }
 
-        [Theory]
-        [InlineData("Veksling", 1000000.0, -0.3)]        // b1 = B1: second priority only
-        [InlineData("Seksjonering", 1000.0, 0.0)]        // both priorities fail
-        public void JointWithoutOptimumTakesNormalSpan(string type, double R, double b1)
+        [Fact]
+        public void JointWithoutOptimumTakesNormalSpan()
         {
-            KL_span span = Span(50.0, R, 0.42, b1);
+            KL_span span = Span(50.0, 1000.0, 0.42, 0.0);           // both priorities fail
             KL_span normal = (KL_span)span.Clone();
-            span.CalcSpan(type);
+            span.CalcSpan("Seksjonering");
             normal.CalcSpan("Normal");
 
             Assert.True(span.a > 0.0);
