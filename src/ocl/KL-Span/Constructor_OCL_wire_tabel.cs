@@ -39,7 +39,7 @@ namespace KLAppGlobal
 
             // the diameter of the wire is not included in the wire table of legacy data. I therefor cache this info on construction
             //  from the cross section data of the wire. i assume that the diameter is circular.
-            D = 2.0 * Math.Sqrt(A_act / 3.1415927) * 0.001;
+            D = 2.0 * Math.Sqrt(A_act / Math.PI) * 0.001;
         }
     }
     #endregion
