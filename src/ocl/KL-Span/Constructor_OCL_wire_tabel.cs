@@ -70,7 +70,7 @@ namespace KLAppGlobal
 
             
             // Contact wires
-            object[] acRows = new object[] {
+            object[] wireRows = new object[] {
                 new object[]{"AC_80_Cu_ETP",1,80,80,0.000199,0.717,7.034,355,170.1,13.6,100,1},
                 new object[]{"AC_100_Cu_ETP",1,100,100,0.000159,0.896,8.79,355,170.1,13.6,100,1},
                 new object[]{"AC_107_Cu_ETP",1,107,107,0.000149,0.959,9.408,355,170.1,13.6,100,1},
@@ -115,7 +115,7 @@ namespace KLAppGlobal
                 new object[]{"DIN_48_201_240_BzII",61,240,242.54,0.000069,2.173,21.32,587,170.1,13.6,100,1}
             };
 
-            foreach (object[] wire in acRows)
+            foreach (object[] wire in wireRows)
                 DT.Rows.Add(wire);
         }
     }
