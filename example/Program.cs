@@ -7,7 +7,7 @@ namespace KLExample
     {
         static void Main()
         {
-            // 1. wire catalogue
+            // wire catalogue
             Create_OCL_wire_Table wires = new Create_OCL_wire_Table();
             foreach (string id in new[] { "AC_120_Cu_ETP", "DIN_48_201_70_BzII" })
             {
@@ -15,12 +15,12 @@ namespace KLExample
                 Console.WriteLine("Wire {0}: D = {1:F5} m", wire.ID, wire.D);
             }
 
-            // 2. wind deflection
+            // wind deflection
             double R = 1500.0;                                      // 曲线半径 m
             double E = VindUtblTabel.Find_E(R, new VindUtblTabel(0));
             Console.WriteLine("Find_E(R = {0}) = {1:F3}", R, E);
 
-            // 3. span calculation, 4. span copy
+            // span calculation and copy
             OCLSystem sys = new OCLSystem { H = 20000.0, Fw = 15.0, Fdmin = 80.0, lo = 65.0 };
             KL_span span = new KL_span();
             span.LK_SysLoad(sys);
